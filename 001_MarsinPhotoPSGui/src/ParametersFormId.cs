@@ -132,7 +132,7 @@ namespace Mars.inPhoto.PS.Gui
                         cbImageQuality.SelectedItem = "Normal";
                         // The change handler ignores input while LoadProperty runs, so the lowered
                         // quality is sent to the camera directly here.
-                        theCamera.SetParam(ParametersData.ParametersId.ImageQuality,
+                        theCamera.SetParam(ParametersData.ParametersId.ImageQuality_id,
                             cbImageQuality.SelectedItem.ToString());
                     }
                     // remove them from the list
@@ -146,7 +146,7 @@ namespace Mars.inPhoto.PS.Gui
                     {
                         // set fine image quality before we remove it from the list
                         cbImageQuality.SelectedItem = "Fine";
-                        theCamera.SetParam(ParametersData.ParametersId.ImageQuality,
+                        theCamera.SetParam(ParametersData.ParametersId.ImageQuality_id,
                             cbImageQuality.SelectedItem.ToString());
                     }
                     // remove it from the list
@@ -164,7 +164,7 @@ namespace Mars.inPhoto.PS.Gui
                     {
                         // set fine image quality before we remove it from the list
                         cbImageQuality.SelectedItem = "Fine";
-                        theCamera.SetParam(ParametersData.ParametersId.ImageQuality,
+                        theCamera.SetParam(ParametersData.ParametersId.ImageQuality_id,
                             cbImageQuality.SelectedItem.ToString());
                     }
                     // remove it from the list
@@ -210,7 +210,7 @@ namespace Mars.inPhoto.PS.Gui
         {
             if (isAcceptUserInput)
             {
-                theCamera.SetParam(ParametersData.ParametersId.Resolution, cbResolution.SelectedItem.ToString());
+                theCamera.SetParam(ParametersData.ParametersId.Resolution_id, cbResolution.SelectedItem.ToString());
             }
         }
 
@@ -218,7 +218,7 @@ namespace Mars.inPhoto.PS.Gui
         {
             if (isAcceptUserInput)
             {
-                theCamera.SetParam(ParametersData.ParametersId.ImageQuality, cbImageQuality.SelectedItem.ToString());
+                theCamera.SetParam(ParametersData.ParametersId.ImageQuality_id, cbImageQuality.SelectedItem.ToString());
             }
         }
 
@@ -226,7 +226,7 @@ namespace Mars.inPhoto.PS.Gui
         {
             if (isAcceptUserInput)
             {
-                theCamera.SetParam(ParametersData.ParametersId.WhiteBalance, cbWhiteBalance.SelectedItem.ToString());
+                theCamera.SetParam(ParametersData.ParametersId.WhiteBalance_id, cbWhiteBalance.SelectedItem.ToString());
             }
         }
 
@@ -234,7 +234,7 @@ namespace Mars.inPhoto.PS.Gui
         {
             if (isAcceptUserInput)
             {
-                theCamera.SetParam(ParametersData.ParametersId.FlashMode, cbFlashMode.SelectedItem.ToString());
+                theCamera.SetParam(ParametersData.ParametersId.FlashMode_id, cbFlashMode.SelectedItem.ToString());
             }
         }
 
@@ -244,7 +244,7 @@ namespace Mars.inPhoto.PS.Gui
             {
                 // Zoom is sent only on mouse or key release. Scroll only refreshes the label, so a
                 // drag sends one value. A release without movement resends the current value.
-                theCamera.SetParam(ParametersData.ParametersId.Zoom, tbZoom.Value);
+                theCamera.SetParam(ParametersData.ParametersId.Zoom_id, tbZoom.Value);
                 UpdateZoomLabel();
             }
         }
@@ -286,8 +286,8 @@ namespace Mars.inPhoto.PS.Gui
             {
                 // One selection drives both the lamp and the correction parameter with the same
                 // text.
-                theCamera.SetParam(ParametersData.ParametersId.RedEyeLamp, cbRedEyeCorr.SelectedItem.ToString());
-                theCamera.SetParam(ParametersData.ParametersId.RedEyeCorrection, cbRedEyeCorr.SelectedItem.ToString());
+                theCamera.SetParam(ParametersData.ParametersId.RedEyeLamp_id, cbRedEyeCorr.SelectedItem.ToString());
+                theCamera.SetParam(ParametersData.ParametersId.RedEyeComp_id, cbRedEyeCorr.SelectedItem.ToString());
             }
         }
     }
