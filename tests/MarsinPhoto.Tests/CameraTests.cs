@@ -105,12 +105,12 @@ namespace MarsinPhoto.Tests
             byte[] known = new byte[first.Length];
             for (int i = 0; i < known.Length; i += 6)
             {
-                known[i] = 32;
+                known[i] = 224;
                 known[i + 2] = 224;
                 known[i + 1] = known[i + 3] = known[i + 4] = known[i + 5] = 100;
             }
             Color pixel = driver.convertRawLivePreview(known, 1f).GetPixel(160, 120);
-            Assert.Equal(new[] { 55, 112, 157 }, new[] { (int)pixel.R, pixel.G, pixel.B });
+            Assert.Equal(new[] { 55, 134, 43 }, new[] { (int)pixel.R, pixel.G, pixel.B });
         }
 
         [Fact]
