@@ -59,7 +59,7 @@ namespace Mars.inPhoto.PSShared
 		}
 
 		public ParameterList MeteringTypeList { get; } = new ParameterList();
-		public ParameterList ResolutionList { get; } = new ParameterList();
+		public ParameterList ResolutionList { get; set; } = new ParameterList();
 		public ParameterList ImageQualityList { get; } = new ParameterList();
 		public ParameterList WhiteBalanceList { get; } = new ParameterList();
 		public ParameterList ISOSpeedList { get; } = new ParameterList();
