@@ -162,14 +162,16 @@ static void makeFrame(const Camera *camera)
 	{
 		for (x = 0; x < FRAME_WIDTH; x += 4)
 		{
-			int luma, u, v;
-			scene(camera->frame, camera->zoom, x, y, &luma, &u, &v);
-			p[0] = (uint8_t)(int8_t)u;
-			p[2] = (uint8_t)(int8_t)v;
 			for (i = 0; i < 4; i++)
 			{
-				int ignored;
-				scene(camera->frame, camera->zoom, x + i, y, &luma, &ignored, &ignored);
+				int luma, u, v;
+				scene(camera->frame, camera->zoom, x + i, y, &luma, &u, &v);
+				if (i == 0)
+				{
+					/* The four pixels share the first one's chroma. */
+					p[0] = (uint8_t)(int8_t)u;
+					p[2] = (uint8_t)(int8_t)v;
+				}
 				p[(i == 0) ? 1 : i + 2] = (uint8_t)luma;
 			}
 			p += 6;
