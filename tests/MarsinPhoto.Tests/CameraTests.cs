@@ -21,7 +21,8 @@ namespace MarsinPhoto.Tests
             CameraController controller = new CameraController();
             controller.NewCameraInit += (s, e) => init.Set();
             controller.NewCameraConnected += (s, e) => connected.Set();
-            controller.NewOldCameraConnected += (s, e) => old.Set();
+            int oldReports = 0;
+            controller.NewOldCameraConnected += (s, e) => { Interlocked.Increment(ref oldReports); old.Set(); };
 
             StandIn.Await(connected);
             StandIn.Await(old);
@@ -29,6 +30,10 @@ namespace MarsinPhoto.Tests
             Assert.True(init.IsSet);
             Assert.Equal(new[] { "find1" }, controller.CameraList.Select(c => c.InternalName));
             Assert.Equal(new[] { "Canon PowerShot A800" }, CameraController.getConnectedCameras().Select(c => c.DisplayName));
+
+            // The old model stays connected over a few more polls and is reported once.
+            Thread.Sleep(5000);
+            Assert.Equal(1, Volatile.Read(ref oldReports));
         }
 
         [Theory]

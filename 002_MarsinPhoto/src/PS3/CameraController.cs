@@ -60,9 +60,9 @@ namespace Mars.inPhoto.PS3
                 
                 foreach (string cameraName in oldCameras)
                 {
-                    if ((di.deviceName.Contains(cameraName)) && !prevConnectedCamera.Contains(di.deviceID))
+                    if (di.deviceName.Contains(cameraName))
                     {
-                        newOldCamera = true;
+                        newOldCamera |= !prevConnectedCamera.Contains(di.deviceID);
                         currentDevicesWithEvent.Add(di.deviceID);
                     }
                 }
