@@ -71,6 +71,7 @@ namespace Mars.inPhoto.PS.Gui
             {
                 this.camera.Dispose();
             }
+            ProgressControl.DeInit();
             base.OnFormClosed(e);
         }
 
@@ -88,6 +89,7 @@ namespace Mars.inPhoto.PS.Gui
             this.camera = CameraController.GetCamera((AbstractCameraInfo)this.controller.CameraList[0]);
             this.camera.NewFrame += new NewFrameEventHandler<AbstractCameraInfo, ImageInfo>(camera_NewFrame);
             this.camera.CaptureCompleted += new AbstractCamera.CaptureCompletedEventHandler(camera_CaptureCompleted);
+            this.camera.Disposed += new EventHandler(camera_Disposed);
             this.camera.ShootButtonPressed += (sender, e) => this.post(this.capture);
 
             string model, firmware, psm;
@@ -121,6 +123,19 @@ namespace Mars.inPhoto.PS.Gui
                 if (previous != null)
                 {
                     previous.Dispose();
+                }
+            });
+        }
+
+        private void camera_Disposed(object sender, EventArgs e)
+        {
+            // Posted, so by then openCamera may have replaced the camera that raised it.
+            this.post(() =>
+            {
+                if (sender == this.camera)
+                {
+                    this.camera = null;
+                    ((Form)this.paramsForm).Hide();
                 }
             });
         }
