@@ -23,6 +23,8 @@ namespace Mars.inPhoto.PS.Gui
 
         public void SetCamera(AbstractCamera camera)
         {
+            // With no camera the handlers send nothing; LoadProperty lets input in again.
+            isAcceptUserInput = false;
             // Detach from the previous camera so its events no longer reach this form. Removing a
             // new delegate works because delegates compare by target and method.
             if (this.theCamera != null)
@@ -95,13 +97,12 @@ namespace Mars.inPhoto.PS.Gui
 
         /// <summary>
         /// Rebuilds the full list because an earlier RealizeImageQuality call may have removed
-        /// items, and reselects the previous choice by its text. When nothing is selected, the list
-        /// is left as it is.
+        /// items, and selects the camera's quality by its text, which the trimmed list may have
+        /// lacked. When the camera's quality has no label, the list is left as it is.
         /// </summary>
         private void ResetImageQualityList()
         {
-            object selectedImageQuality = cbImageQuality.SelectedItem;
-            string tempImageQuality = (selectedImageQuality != null) ? selectedImageQuality.ToString() : null;
+            string tempImageQuality = theCamera.parametersData.ImageQuality_Gui;
 
             if (tempImageQuality != null)
             {
@@ -195,8 +196,8 @@ namespace Mars.inPhoto.PS.Gui
             }
             catch { }
 
-            // This must run after the image-quality selection is loaded. ResetImageQualityList
-            // keeps the current choice only when something is already selected.
+            // ResetImageQualityList selects the camera's quality again in the full list, as an
+            // earlier pass may have removed it and then the selection above fails.
             RealizeImageQuality();
 
             UpdateZoomLabel();
@@ -273,7 +274,7 @@ namespace Mars.inPhoto.PS.Gui
         {
             Control[] lockableControls = { tbZoom, cbFlashMode,
                                            cbImageQuality, cbResolution,
-                                           cbWhiteBalance, };
+                                           cbWhiteBalance, cbRedEyeCorr, };
             foreach (Control control in lockableControls)
             {
                 control.Enabled = !locked;

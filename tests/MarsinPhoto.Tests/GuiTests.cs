@@ -73,6 +73,24 @@ namespace MarsinPhoto.Tests
         }
 
         [Fact]
+        public void ImageQualityListComesBackWhenTheCameraReportsARemovedQuality()
+        {
+            using (PS3Camera camera = StandIn.Open("quality-back", "Canon PowerShot A800"))
+            using (ParametersFormId form = new ParametersFormId())
+            {
+                camera.SetParam(ParametersData.ParametersId.Resolution_id, "Large (3648x2736)");
+                form.SetCamera(camera);
+                camera.SetParam(ParametersData.ParametersId.Resolution_id, "Small (640x480)");
+                camera.SetParam(ParametersData.ParametersId.ImageQuality_id, "Superfine");
+                camera.parametersData.CallPropertyChangedByCamera(camera, EventArgs.Empty);
+
+                ComboBox quality = Find<ComboBox>(form, "cbImageQuality");
+                Assert.Equal("Superfine Fine Normal", string.Join(" ", Items(quality)));
+                Assert.Equal("Superfine", quality.SelectedItem);
+            }
+        }
+
+        [Fact]
         public void SettingsWindowLocksAndLetsTheDisposedCameraGo()
         {
             PS3Camera camera = StandIn.Open("lock1", "Canon PowerShot A495");
@@ -89,6 +107,8 @@ namespace MarsinPhoto.Tests
                 camera.parametersData.Resolution_Camera = 4;
                 camera.parametersData.CallPropertyChangedByCamera(camera, EventArgs.Empty);
                 Assert.Equal("Large (3648x2736)", resolution.SelectedItem);
+                // A choice made with no camera goes nowhere.
+                resolution.SelectedItem = "Small (640x480)";
             }
         }
 
