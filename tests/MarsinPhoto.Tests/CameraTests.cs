@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -31,8 +32,13 @@ namespace MarsinPhoto.Tests
             Assert.Equal(new[] { "find1" }, controller.CameraList.Select(c => c.InternalName));
             Assert.Equal(new[] { "Canon PowerShot A800" }, CameraController.getConnectedCameras().Select(c => c.DisplayName));
 
-            // The old model stays connected over a few more polls and is reported once.
-            Thread.Sleep(5000);
+            // The old model stays connected over a few more polls and is reported once, and the
+            // list read meanwhile is never one that a poll is still filling.
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < 5000)
+            {
+                Assert.Single(controller.CameraList);
+            }
             Assert.Equal(1, Volatile.Read(ref oldReports));
         }
 

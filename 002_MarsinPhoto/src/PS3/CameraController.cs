@@ -45,9 +45,9 @@ namespace Mars.inPhoto.PS3
             bool newOldCamera = false;
             HashSet<string> currentDevicesWithEvent = new HashSet<string>();
 
-			// Rebuilt on every poll, so CameraList hands out a snapshot that later polls replace
-			// rather than change.
-			currentCameras = new List<ICameraInfo>();
+			// Rebuilt on every poll and handed out only once filled, so CameraList hands out a
+			// snapshot that later polls replace rather than change.
+			List<ICameraInfo> cameras = new List<ICameraInfo>();
 
 			for (int i = 0; i < cnt; ++i)
 			{
@@ -84,7 +84,7 @@ namespace Mars.inPhoto.PS3
                         // instead.
                         currentDevicesWithEvent.Add(di.deviceID);
 
-                        currentCameras.Add(cInfo);
+                        cameras.Add(cInfo);
                     }
                     catch (CameraInfo.UnknownDevice)
                     {
@@ -103,6 +103,7 @@ namespace Mars.inPhoto.PS3
 			// Replaced, not merged, so a camera that is unplugged and reconnected counts as new
 			// again.
 			this.prevConnectedCamera = currentDevicesWithEvent;
+			this.currentCameras = cameras;
 
 			// One event per poll however many new cameras were found.
 			if (needToInit)
