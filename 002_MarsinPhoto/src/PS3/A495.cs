@@ -68,6 +68,8 @@ namespace Mars.inPhoto.PS3
 			Bitmap bitmap2 = new Bitmap(bitmap.Width, bitmap.Height - 1, bitmap.PixelFormat);
 			Graphics graphics = Graphics.FromImage(bitmap2);
 			graphics.DrawImage(bitmap, 0, 0);
+			graphics.Dispose();
+			bitmap.Dispose();
 			return bitmap2;
 		}
 	}

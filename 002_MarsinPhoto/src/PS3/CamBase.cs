@@ -735,6 +735,8 @@ namespace Mars.inPhoto.PS3
             Bitmap result = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             Graphics g = Graphics.FromImage(result);
             g.DrawImage(bmp, 0, 0, result.Width, result.Height);
+            g.Dispose();
+            bmp.Dispose();
             return result;
         }
 
