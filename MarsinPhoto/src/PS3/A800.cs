@@ -26,8 +26,7 @@ namespace Mars.inPhoto.PS3
 
 		private const int redEyeLampNum = 217;
 		/// <summary>
-		/// The property numbers above are the same ones passed to readPropety in loadParams and
-		/// written in setParam. Keep all three in step when one changes.
+		/// The property numbers above are the ones that loadParams reads and setParam writes.
 		/// </summary>
 		public A800(CameraInfo info, ParametersData pd) : base(info, pd)
 		{
@@ -74,15 +73,15 @@ namespace Mars.inPhoto.PS3
 		public override void loadParams()
 		{
 			this.parameters.Zoom_Camera = this.getZoom();
-			this.parameters.MeteringType_Camera = this.readPropety(157u);
-			this.parameters.Resolution_Camera = this.readPropety(222u);
-			this.parameters.ImageQuality_Camera = this.readPropety(57u);
-			this.parameters.WhiteBalance_Camera = this.readPropety(272u);
-			this.parameters.ISOSpeed_Camera = this.readPropety(149u);
-			this.parameters.FocusingZone_Camera = this.readPropety(6u);
-			this.parameters.FlashMode_Camera = this.readPropety(143u);
-			this.parameters.RedEyeCorr_Camera = this.readPropety(220u);
-			this.parameters.RedEyeLamp_Camera = this.readPropety(217u);
+			this.parameters.MeteringType_Camera = this.readPropety(meteringTypeNum);
+			this.parameters.Resolution_Camera = this.readPropety(resolutionNum);
+			this.parameters.ImageQuality_Camera = this.readPropety(imageQualityNum);
+			this.parameters.WhiteBalance_Camera = this.readPropety(whiteBalanceNum);
+			this.parameters.ISOSpeed_Camera = this.readPropety(isoSpeedNum);
+			this.parameters.FocusingZone_Camera = this.readPropety(focusingZoneNum);
+			this.parameters.FlashMode_Camera = this.readPropety(flashModeNum);
+			this.parameters.RedEyeCorr_Camera = this.readPropety(redEyeCorrNum);
+			this.parameters.RedEyeLamp_Camera = this.readPropety(redEyeLampNum);
 		}
 		/// <summary>
 		/// Writes one setting to the camera. Zoom goes through the continuation-based zoom path and
@@ -90,75 +89,66 @@ namespace Mars.inPhoto.PS3
 		/// </summary>
 		public override void setParam(ParametersData.ParametersId id)
 		{
-			uint num = 0u;
-			int num2 = 0;
+			uint param_id = 0;
+			int val = 0;
 			switch (id)
 			{
 			case ParametersData.ParametersId.FlashMode_id:
-				num = 143u;
-				num2 = this.parameters.FlashMode_Camera;
+				param_id = flashModeNum;
+				val = this.parameters.FlashMode_Camera;
 				break;
 			case ParametersData.ParametersId.FocusingZone_id:
-				num = 6u;
-				num2 = this.parameters.FocusingZone_Camera;
+				param_id = focusingZoneNum;
+				val = this.parameters.FocusingZone_Camera;
 				break;
 			case ParametersData.ParametersId.ImageQuality_id:
-				num = 57u;
-				num2 = this.parameters.ImageQuality_Camera;
+				param_id = imageQualityNum;
+				val = this.parameters.ImageQuality_Camera;
 				break;
 			case ParametersData.ParametersId.ISOSpeed_id:
-				num = 149u;
-				num2 = this.parameters.ISOSpeed_Camera;
+				param_id = isoSpeedNum;
+				val = this.parameters.ISOSpeed_Camera;
 				break;
 			case ParametersData.ParametersId.MeteringType_id:
-				num = 157u;
-				num2 = this.parameters.MeteringType_Camera;
+				param_id = meteringTypeNum;
+				val = this.parameters.MeteringType_Camera;
 				break;
 			case ParametersData.ParametersId.Resolution_id:
-				num = 222u;
-				num2 = this.parameters.Resolution_Camera;
+				param_id = resolutionNum;
+				val = this.parameters.Resolution_Camera;
 				break;
 			case ParametersData.ParametersId.WhiteBalance_id:
-				num = 272u;
-				num2 = this.parameters.WhiteBalance_Camera;
+				param_id = whiteBalanceNum;
+				val = this.parameters.WhiteBalance_Camera;
 				break;
 			case ParametersData.ParametersId.Zoom_id:
 				CamBase.runContFunc(this.setZoomFromParam());
 				return;
 			case ParametersData.ParametersId.RedEyeComp_id:
-				num = 220u;
-				num2 = this.parameters.RedEyeCorr_Camera;
+				param_id = redEyeCorrNum;
+				val = this.parameters.RedEyeCorr_Camera;
 				break;
 			case ParametersData.ParametersId.RedEyeLamp_id:
-				num = 217u;
-				num2 = this.parameters.RedEyeLamp_Camera;
+				param_id = redEyeLampNum;
+				val = this.parameters.RedEyeLamp_Camera;
 				break;
 			}
-			Log.DebugFormat("a800 setParam: {0}, {1}", new object[]
-			{
-				id,
-				num2
-			});
-			IntPtr intPtr = Marshal.AllocHGlobal(20);
-			uint[] array = new uint[3];
-			// 130 is PTP_PSM_SetPropCase. The three words are the command, the property number and
-			// the new value.
-			array[0] = 130u;
-			array[1] = num;
-			array[2] = (uint)num2;
-			uint[] aCommands = array;
-			ushort num3;
-			// 39321 is Const.PSmCommad, the operation code that carries the PSm commands. The
-			// response code comes back in num3.
-			int num4 = PtpDll.DevPtpAction(this.ptpDevice, 2, 39321, aCommands, (uint)aCommands.Length, null, 0u, out num3, intPtr, IntPtr.Zero, 0u);
+			Log.DebugFormat("a800 setParam: {0}, {1}", id, val);
+			IntPtr param_buf = Marshal.AllocHGlobal(20);
+			// The three words are the command, the property number and the new value.
+			uint[] inpars = { (uint)Const.PSmCmd.PTP_PSM_SetPropCase, param_id, (uint)val };
+			ushort resp;
+			// Const.PSmCommad is the operation code that carries the PSm commands. The response
+			// code comes back in resp.
+			int status = PtpDll.DevPtpAction(this.ptpDevice, 2, Const.PSmCommad, inpars, (uint)inpars.Length, null, 0u, out resp, param_buf, IntPtr.Zero, 0u);
 			// The 20-byte buffer is freed on every path before the result is checked, so the throw
 			// below leaks nothing.
-			Marshal.FreeHGlobal(intPtr);
+			Marshal.FreeHGlobal(param_buf);
 			// A zero return means the action failed, and the camera's response code is put in the
 			// exception text.
-			if (num4 == 0)
+			if (status == 0)
 			{
-				throw new CamBase.CamException(string.Format("setParam failed: code - {0}", num3));
+				throw new CamBase.CamException(string.Format("setParam failed: code - {0}", resp));
 			}
 		}
 		public override IEnumerable<DateTime> setZoom(uint pos)
