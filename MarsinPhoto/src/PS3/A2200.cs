@@ -162,8 +162,8 @@ namespace Mars.inPhoto.PS3
         {
             UInt16 resp;
             IntPtr param_buf = System.Runtime.InteropServices.Marshal.AllocHGlobal(20);
-            UInt32[] inpars = { 0x82, param_id, val};
-            int status = PtpDll.DevPtpAction(ptpDevice, 2, 0x9999,
+            UInt32[] inpars = { (uint)Const.PSmCmd.PTP_PSM_SetPropCase, param_id, val};
+            int status = PtpDll.DevPtpAction(ptpDevice, 2, Const.PSmCommad,
                 inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(param_buf);
             if (status == 0)

@@ -97,7 +97,7 @@ namespace Mars.inPhoto.PS3
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             int dataSize = 256;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x1004, null, 0, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PTP_OC_GetStorageIDs, null, 0, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             int[] ids = new int[2];
             // The reply is copied before status is checked, so on failure the copy reads whatever
@@ -123,7 +123,7 @@ namespace Mars.inPhoto.PS3
             int dataSize = 4 * maxCount;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
             UInt32[] inpars = { getStorageIds(), 0, 0 };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x1007, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PTP_OC_GetObjectHandles, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             int[] raw = new int[maxCount];
             Marshal.Copy(data_buf, raw, 0, maxCount);
@@ -182,7 +182,7 @@ namespace Mars.inPhoto.PS3
             int dataSize = 524288;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
             UInt32[] inpars = { objHandle };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x1008, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PTP_OC_GetObjectInfo, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             if (status == 0)
             {
@@ -225,7 +225,7 @@ namespace Mars.inPhoto.PS3
             UInt16 resp;
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             UInt32[] inpars = { handle, 0 };
-            int status = PtpDll.DevPtpAction(ptpDevice, 2, 0x100B, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
+            int status = PtpDll.DevPtpAction(ptpDevice, 2, Const.PTP_OC_DeleteObject, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
             Marshal.FreeHGlobal(param_buf);
             if (status == 0)
             {
@@ -283,9 +283,9 @@ namespace Mars.inPhoto.PS3
             // this one's.
             isZoomFinished = false;
             IntPtr param_buf = Marshal.AllocHGlobal(20);
-            UInt32[] inpars = { 0x84, pos };
+            UInt32[] inpars = { (uint)Const.PSmCmd.PTP_PSM_SetZoom, pos };
             UInt16 resp;
-            int status = PtpDll.DevPtpAction(ptpDevice, 2, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
+            int status = PtpDll.DevPtpAction(ptpDevice, 2, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
             Marshal.FreeHGlobal(param_buf);
             if (status == 0)
             {
@@ -372,8 +372,8 @@ namespace Mars.inPhoto.PS3
             }
             UInt16 resp;
             IntPtr param_buf = Marshal.AllocHGlobal(20);
-            UInt32[] inpars = { 0x82, param_id, (uint)val };
-            int status = PtpDll.DevPtpAction(ptpDevice, 2, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
+            UInt32[] inpars = { (uint)Const.PSmCmd.PTP_PSM_SetPropCase, param_id, (uint)val };
+            int status = PtpDll.DevPtpAction(ptpDevice, 2, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
             Marshal.FreeHGlobal(param_buf);
             if (status == 0)
             {
@@ -421,7 +421,7 @@ namespace Mars.inPhoto.PS3
             int dataSize = 1024;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
             UInt32[] inpars = { (uint)cmd };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             string str = Marshal.PtrToStringAnsi(data_buf);
             Marshal.FreeHGlobal(data_buf);
@@ -438,8 +438,8 @@ namespace Mars.inPhoto.PS3
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             int dataSize = 256;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
-            UInt32[] inpars = { 0x83 };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            UInt32[] inpars = { (uint)Const.PSmCmd.PTP_PSM_GetZoom };
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             int[] zoom = new int[1];
             Marshal.Copy(data_buf, zoom, 0, 1);
@@ -462,8 +462,8 @@ namespace Mars.inPhoto.PS3
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             int dataSize = 256;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
-            UInt32[] inpars = { 0x95 };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            UInt32[] inpars = { (uint)Const.PSmCmd.PTP_PSM_GetEvents };
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             int[] events = new int[2];
             Marshal.Copy(data_buf, events, 0, 2);
@@ -472,60 +472,60 @@ namespace Mars.inPhoto.PS3
             {
                 throw new CamException(string.Format("loadEvents failed: code - {0}", resp));
             }
-            if ((events[0] & 2) > 0)
+            if ((events[0] & (int)Const.PSmEvent.EVENT_SHOOT_FINISHED) > 0)
             {
                 isShootFinished = true;
             }
-            if ((events[0] & 8) > 0)
+            if ((events[0] & (int)Const.PSmEvent.EVENT_ZOOM_FINISHED) > 0)
             {
                 isZoomFinished = true;
             }
-            if ((events[0] & 16) > 0)
+            if ((events[0] & (int)Const.PSmEvent.EVENT_KEYS_CHANGED) > 0)
             {
-                if ((events[1] & 1) > 0)
+                if ((events[1] & (int)Const.PSmButtons.LEFT) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: LEFT");
                 }
-                if ((events[1] & 2) > 0)
+                if ((events[1] & (int)Const.PSmButtons.RIGHT) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: RIGHT");
                 }
-                if ((events[1] & 4) > 0)
+                if ((events[1] & (int)Const.PSmButtons.UP) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: UP");
                 }
-                if ((events[1] & 8) > 0)
+                if ((events[1] & (int)Const.PSmButtons.DOWN) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: DOWN");
                 }
-                if ((events[1] & 16) > 0)
+                if ((events[1] & (int)Const.PSmButtons.SHOOT_HALF) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: SHOOT_HALF");
                 }
-                if ((events[1] & 32) > 0)
+                if ((events[1] & (int)Const.PSmButtons.SHOOT_FULL) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: SHOOT_FULL");
                     // This latches until IsShootPressed reads and clears it, so a press between
                     // two checks is still seen once.
                     isShootPressed = true;
                 }
-                if ((events[1] & 64) > 0)
+                if ((events[1] & (int)Const.PSmButtons.ZOOM_IN) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: ZOOM_IN");
                 }
-                if ((events[1] & 128) > 0)
+                if ((events[1] & (int)Const.PSmButtons.ZOOM_OUT) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: ZOOM_OUT");
                 }
-                if ((events[1] & 256) > 0)
+                if ((events[1] & (int)Const.PSmButtons.SET) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: SET");
                 }
-                if ((events[1] & 512) > 0)
+                if ((events[1] & (int)Const.PSmButtons.VIDEO) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: VIDEO");
                 }
-                if ((events[1] & 1024) > 0)
+                if ((events[1] & (int)Const.PSmButtons.MENU) > 0)
                 {
                     Mars.Common.Logging.Log.Info("Camera button: MENU");
                 }
@@ -567,7 +567,7 @@ namespace Mars.inPhoto.PS3
             UInt16 resp;
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             UInt32[] inpars = { (uint)cmd };
-            int status = PtpDll.DevPtpAction(ptpDevice, 2, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
+            int status = PtpDll.DevPtpAction(ptpDevice, 2, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, IntPtr.Zero, 0);
             pars = new int[5];
             Marshal.Copy(param_buf, pars, 0, 5);
             Marshal.FreeHGlobal(param_buf);
@@ -587,8 +587,8 @@ namespace Mars.inPhoto.PS3
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             int dataSize = 256;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
-            UInt32[] inpars = { 0x81, propId, 1 };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            UInt32[] inpars = { (uint)Const.PSmCmd.PTP_PSM_GetPropCase, propId, 1 };
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             int[] value = new int[1];
             Marshal.Copy(data_buf, value, 0, 1);
@@ -624,8 +624,8 @@ namespace Mars.inPhoto.PS3
             IntPtr param_buf = Marshal.AllocHGlobal(20);
             int dataSize = 2048;
             IntPtr data_buf = Marshal.AllocHGlobal(dataSize);
-            UInt32[] inpars = { 11 };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
+            UInt32[] inpars = { Const.PTP_CHDK_GetVideoSettings };
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, (UInt32)dataSize);
             Marshal.FreeHGlobal(param_buf);
             VideoSettings vs = (VideoSettings)Marshal.PtrToStructure(data_buf, typeof(VideoSettings));
             Marshal.FreeHGlobal(data_buf);
@@ -654,8 +654,8 @@ namespace Mars.inPhoto.PS3
             // Adds 256 bytes of headroom beyond the image so the reply fits the buffer.
             uint dataSize = imageSize + 256;
             IntPtr data_buf = Marshal.AllocHGlobal((int)dataSize);
-            UInt32[] inpars = { 1, 0, imageSize };
-            int status = PtpDll.DevPtpAction(ptpDevice, 1, 0x9999, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, dataSize);
+            UInt32[] inpars = { Const.PTP_CHDK_GetMemory, 0, imageSize };
+            int status = PtpDll.DevPtpAction(ptpDevice, 1, Const.PSmCommad, inpars, (UInt32)inpars.Length, null, 0, out resp, param_buf, data_buf, dataSize);
             Marshal.FreeHGlobal(param_buf);
             byte[] image = new byte[imageSize];
             Marshal.Copy(data_buf, image, 0, (int)imageSize);
