@@ -65,12 +65,12 @@ namespace Mars.inPhoto.PS3
 			// dropped. For example, a 360-row frame comes back with 359 rows, and the width and
 			// pixel format stay the same.
 			Bitmap bitmap = base.convertRawLivePreview(screen_buffer, pic_size_factor);
-			Bitmap bitmap2 = new Bitmap(bitmap.Width, bitmap.Height - 1, bitmap.PixelFormat);
-			Graphics graphics = Graphics.FromImage(bitmap2);
+			Bitmap trimmed = new Bitmap(bitmap.Width, bitmap.Height - 1, bitmap.PixelFormat);
+			Graphics graphics = Graphics.FromImage(trimmed);
 			graphics.DrawImage(bitmap, 0, 0);
 			graphics.Dispose();
 			bitmap.Dispose();
-			return bitmap2;
+			return trimmed;
 		}
 	}
 }
